@@ -33,6 +33,6 @@ public class LRSCom : MonoBehaviour
     public virtual void SendStatement(string mailto, string verb, string language, string activityURL, bool completion, bool success,
         float score, int seconds)
     {
-        lrsConnection.SendStatement(mailto, verb, language, activityURL, true, true, score, seconds);
+        lrsConnection.SendStatement(mailto, verb, language, activityURL, completion, success, score, seconds);
     }
 }

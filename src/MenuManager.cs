@@ -26,7 +26,7 @@ public class MenuManager : MonoBehaviour
 		currentPage = Page.Main;
 		// -1 means no logged-in user, so no scores are fetched and levels 2 and 3 stay locked.
 		if((GlobalControl.globalUserId != -1))
-			StartCoroutine(HandleGetUserResults(GlobalControl.globalUserId, GlobalControl.globalLevelId));
+			StartCoroutine(HandleGetUserResults(GlobalControl.globalUserId, 1));
 	}
 	
 	public virtual void  Update() 
@@ -187,8 +187,7 @@ public class MenuManager : MonoBehaviour
 				{
 					int.TryParse( userResults[0], out value);
 					scoreLevel1 = value;
-					// The level 1 result chains a request for level 2. Starting at level 2 fetches
-					// only level 2, and starting at level 3 stores nothing.
+					// The level 1 result chains a request for level 2, so callers start at level 1.
 					StartCoroutine(HandleGetUserResults(userId, (levelId+1)));
 				}
 				else if(levelId == 2)
