@@ -64,7 +64,7 @@ namespace Player
         public static string Screen()
         {
             StringBuilder text = new StringBuilder("-- " + FrameLoop.loadedScene + " --\n");
-            foreach (GUI.Drawn d in FrameLoop.screen.Where(d => d.alpha > 0))
+            foreach (GUI.Drawn d in FrameLoop.screen.Where(d => d.alpha > 0 && d.rect.width > 0 && d.rect.height > 0))
             {
                 text.Append(d.kind + " \"" + (d.text ?? string.Empty).Replace("\n", "\\n") + "\"" + (d.enabled ? string.Empty : " (disabled)")
                     + (d.alpha < 1 ? " (alpha " + d.alpha.ToString("0.00", CultureInfo.InvariantCulture) + ")" : string.Empty) + "\n");
