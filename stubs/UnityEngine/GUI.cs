@@ -141,7 +141,7 @@ namespace UnityEngine
         static string Field(Rect position, string text, int maxLength, char? mask)
         {
             int number = fieldCount++;
-            if (FrameLoop.fields.TryGetValue(number, out string typed))
+            if (enabled && FrameLoop.fields.TryGetValue(number, out string typed))
                 text = typed.Length > maxLength ? typed.Substring(0, maxLength) : typed;
             Record("Field " + number, mask.HasValue ? new string(mask.Value, text.Length) : text, position);
             return text;
