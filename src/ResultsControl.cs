@@ -65,7 +65,7 @@ public class ResultsControl : MonoBehaviour
             GUILayout.Label("LEVEL " + GlobalControl.globalLevelId + ": Results");
             GUILayout.Label("Score: " + gameManager.score);
             GUILayout.Label("Time: " + GlobalControl.GetTime(gameManager.time));
-            if (gameManager.score >= GlobalControl.levelGoalScore)
+            if (gameManager.goalComplete)
             {
                 GUILayout.Label("Goal of " + GlobalControl.levelGoalScore + " reached!");
             }

@@ -72,7 +72,7 @@ namespace Servers
         }
 
         // The answer to one request, from what the server was sent.
-        public string Answer(string path, Func<string, string> query, string body)
+        string Answer(string path, Func<string, string> query, string body)
         {
             string name = query("username");
             User user = int.TryParse(query("user_id"), out int userId) ? users.Find(u => u.id == userId) : null;
@@ -80,7 +80,6 @@ namespace Servers
             switch (path)
             {
                 case "/register.php":
-                    if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(query("password"))) return "error";
                     if (users.Exists(u => u.name == name)) return "exists";
                     users.Add(new User { id = users.Count + 1, name = name, password = query("password") });
                     return "registered";
