@@ -189,7 +189,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
         H = 104
     }
 
