@@ -56,15 +56,15 @@ public class AnimationControl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Each line of the asset fills the next slot of strArray, so an asset with more lines than the
-	/// array throws IndexOutOfRangeException. A trailing newline adds an empty entry that takes a
-	/// slot. With CRLF files each entry keeps its '\r'. Missing lines stay null, and StartTalking
-	/// skips showing those.
+	/// Each line of the asset fills the next slot of strArray; lines beyond the array are left out,
+	/// and so are trailing newlines. With CRLF files each entry keeps its '\r'. Missing lines stay
+	/// null, and StartTalking skips showing those.
 	/// </summary>
 	public void  ProcessTextFile (TextAsset textFile, string [] strArray){
-		var strFile = textFile.text.Split("\n"[0]);
+		var strFile = textFile.text.TrimEnd().Split("\n"[0]);
 		var j=0;
 		foreach (var s in strFile){
+			if (j >= strArray.Length) break;
 			strArray[j] = s;
 			j++;
 		}

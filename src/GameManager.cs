@@ -320,11 +320,12 @@ public class GameManager : MonoBehaviour
     // Read the question file and build the Question array.
     public virtual void ProcessTextFile()
     {
-        string[] textLines = textFile.text.Split("\n"[0]);
+        string[] textLines = textFile.text.Trim().Split("\n"[0]);
         int i = 0;
         foreach (string line in textLines)
         {
-            string[] questions = line.Split("|"[0]);
+            if (i >= questionTypeList.Length) break;
+            string[] questions = line.Trim().Split("|"[0]);
             questionTypeList[i] = int.Parse(questions[0]);
             string[] typeResults = questions[1].Split("&"[0]);
             questionList[i] = typeResults[0];

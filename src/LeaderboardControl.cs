@@ -127,6 +127,7 @@ public class LeaderboardControl : MonoBehaviour
 			ResetRanking();
 			rankingAvaliable = false;
 		}
+		getRankingReader.Dispose();
 	}
 	
 	public virtual void  SaveRanking( string text) 

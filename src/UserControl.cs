@@ -173,8 +173,11 @@ public class UserControl : MonoBehaviour {
 			if (passWord.Length >= 4) {
 				message = "Trying to login...";
 				yield return new WaitForSeconds(0.5f);
-				string login_URL = GlobalControl.loginURL + "?username=" + WWW.EscapeURL(userName) + "&password=" + WWW.EscapeURL(passWord);
-				WWW loginReader = new WWW(login_URL);
+				// The name and password go in the body of a POST, not in the address.
+				WWWForm loginForm = new WWWForm();
+				loginForm.AddField("username", userName);
+				loginForm.AddField("password", passWord);
+				WWW loginReader = new WWW(GlobalControl.loginURL, loginForm);
 				yield return loginReader;
 				if (loginReader.error != null) {
 					message = "Network issue";
@@ -218,8 +221,11 @@ public class UserControl : MonoBehaviour {
 			if (passWord.Length >= 4) {
 				message = "Trying to register...";
 				yield return new WaitForSeconds(0.5f);
-				string register_URL = GlobalControl.registerURL + "?username=" + WWW.EscapeURL(userName) + "&password=" + WWW.EscapeURL(passWord);
-				WWW registerReader = new WWW(register_URL);
+				// The name and password go in the body of a POST, not in the address.
+				WWWForm registerForm = new WWWForm();
+				registerForm.AddField("username", userName);
+				registerForm.AddField("password", passWord);
+				WWW registerReader = new WWW(GlobalControl.registerURL, registerForm);
 				yield return registerReader;
 				if (registerReader.error != null) {
 					message = "Network issue";

@@ -1,13 +1,16 @@
 // Stand-in for the game server (its five .php addresses) and the Learning Record Store
-// (POST /statements), on 127.0.0.1, keeping everything in memory.
+// (POST /statements), on 127.0.0.1, keeping everything in memory. register.php and login.php
+// take the name and password in a POST form.
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
 using System.Text.Json;
+using System.Web;
 
 namespace Servers
 {
@@ -74,17 +77,18 @@ namespace Servers
         // The answer to one request, from what the server was sent.
         string Answer(string path, Func<string, string> query, string body)
         {
-            string name = query("username");
+            NameValueCollection form = HttpUtility.ParseQueryString(body);
+            string name = form.Get("username");
             User user = int.TryParse(query("user_id"), out int userId) ? users.Find(u => u.id == userId) : null;
             bool levelGiven = int.TryParse(query("level_id"), out int level);
             switch (path)
             {
                 case "/register.php":
                     if (users.Exists(u => u.name == name)) return "exists";
-                    users.Add(new User { id = users.Count + 1, name = name, password = query("password") });
+                    users.Add(new User { id = users.Count + 1, name = name, password = form.Get("password") });
                     return "registered";
                 case "/login.php":
-                    User found = users.Find(u => u.name == name && u.password == query("password"));
+                    User found = users.Find(u => u.name == name && u.password == form.Get("password"));
                     return found == null ? "error" : found.id + "|" + found.name;
                 case "/setResults.php":
                     if (user == null || !levelGiven || !int.TryParse(query("score"), out int score)

@@ -1,5 +1,6 @@
 // Stand-in for the game engine: assets, values and the web request.
 using System;
+using System.Collections.Generic;
 using System.Net.Http;
 
 namespace UnityEngine
@@ -129,17 +130,23 @@ namespace UnityEngine
     }
 
     // Fetches in its constructor, blocking; a coroutine that yields it resumes next frame.
-    public class WWW
+    public class WWW : IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         public string text = string.Empty;
         public string error;
 
-        public WWW(string url)
+        public WWW(string url) : this(url, null)
+        {
+        }
+
+        // With a form, its fields are POSTed url-encoded in the body.
+        public WWW(string url, WWWForm form)
         {
             try
             {
-                HttpResponseMessage response = client.GetAsync(url).Result;
+                HttpResponseMessage response = form == null ? client.GetAsync(url).Result
+                    : client.PostAsync(url, new FormUrlEncodedContent(form.fields)).Result;
                 text = response.Content.ReadAsStringAsync().Result;
                 if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
             }
@@ -149,9 +156,19 @@ namespace UnityEngine
             }
         }
 
-        public static string EscapeURL(string s)
+        // The fetch is over once the constructor returns; nothing is held.
+        public void Dispose()
         {
-            return Uri.EscapeDataString(s);
+        }
+    }
+
+    public class WWWForm
+    {
+        internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
+
+        public void AddField(string fieldName, string value)
+        {
+            fields.Add(new KeyValuePair<string, string>(fieldName, value));
         }
     }
 }

@@ -19,6 +19,7 @@ public class JobTests : GameTest
         Assert.True(Until(() => Shown("Did not register")));
         Do("wait 1.5", "type 0 carol", "type 1 secret", "click Confirm", "wait 4");
         Assert.True(Enabled("Logout") && Shown("carol"));
+        Assert.Equal("secret", server.users.Find(u => u.name == "carol").password);
         Assert.Equal(new[] { "mailto:carol http://adlnet.gov/expapi/verbs/registered http://activitystrea.ms/schema/1.0/game",
             "mailto:carol http://adlnet.gov/expapi/verbs/loggedin http://activitystrea.ms/schema/1.0/game" }, server.statements);
     }

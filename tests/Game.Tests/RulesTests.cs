@@ -57,6 +57,14 @@ public class RulesTests : GameTest
         game.showSceneObjects();
         Assert.False(GameObject.FindGameObjectWithTag("lowPc").GetComponent<Renderer>().enabled);
         Assert.True(GameObject.FindGameObjectWithTag("monitor").GetComponent<Renderer>().enabled);
+
+        // CRLF lines and a trailing newline read the same; lines beyond the arrays are left out.
+        game.textFile = new TextAsset(string.Concat(Enumerable.Repeat("2|Q&speaker#headset\r\n", 26)));
+        game.ProcessTextFile();
+        Assert.Equal("speaker,headset", game.answerList[24].toString());
+        string[] lines = new string[2];
+        Get<AnimationControl>("Character").ProcessTextFile(new TextAsset("a\nb\nc\n"), lines);
+        Assert.Equal(new[] { "a", "b" }, lines);
     }
 
     [Fact]
