@@ -34,7 +34,7 @@ public class AnimationControl : MonoBehaviour
 
 	//when first initialized
 	public void  Start (){
-		animator = GetComponent(typeof(Animator)) as Animator;
+		animator = GetComponent<Animator>();
 		layers = animator.layerCount;
 	 	// Layers from index 1 up are given full weight so their gestures show over the base layer.
 	 	if( layers >=2){
@@ -48,11 +48,11 @@ public class AnimationControl : MonoBehaviour
 		ProcessTextFile(textIncorrectAnswer, incorrectAnswerList);
 		ProcessTextFile(textEnding, endingList);
 
-		messageController = GetComponent(typeof(MessageControl)) as MessageControl;
+		messageController = GetComponent<MessageControl>();
 
 		// The question count from GameManager marks which question is first, middle and last in
 		// AskQuestion.
-		lastQuestionNum = (gameController.GetComponent(typeof(GameManager)) as GameManager).levelQuestions;
+		lastQuestionNum = gameController.GetComponent<GameManager>().levelQuestions;
 	}
 
 	/// <summary>
@@ -99,8 +99,8 @@ public class AnimationControl : MonoBehaviour
 	}
 
 	public IEnumerator  Introduction(){
-		var tutorial = (gameController.GetComponent(typeof(GameManager)) as GameManager).tutorialActive;
-		StartCoroutine ((GetComponent(typeof(AjustPositionControl)) as AjustPositionControl).AjustPosition());
+		var tutorial = gameController.GetComponent<GameManager>().tutorialActive;
+		StartCoroutine (GetComponent<AjustPositionControl>().AjustPosition());
 		StartCoroutine (PlayOneShot("Spin"));
 		// Waits for the Spin gesture before the first line.
 		yield return new WaitForSeconds (1.6f);
@@ -136,7 +136,7 @@ public class AnimationControl : MonoBehaviour
 			yield return new WaitForSeconds (GetComponent<AudioSource>().clip.length);
 			EndTalking(true);
 			yield return new WaitForSeconds (1);
-			(gameController.GetComponent(typeof(HudControl)) as HudControl).ShowHUD();
+			gameController.GetComponent<HudControl>().ShowHUD();
 			GetComponent<AudioSource>().clip = audioIntroduction[3];
 			GetComponent<AudioSource>().Play();
 			StartTalking(introductionList[3], 0);
@@ -147,7 +147,7 @@ public class AnimationControl : MonoBehaviour
 			StartTalking(introductionList[4],1);
 			yield return new WaitForSeconds (GetComponent<AudioSource>().clip.length);
 			EndTalking(true);
-		} else (gameController.GetComponent(typeof(HudControl)) as HudControl).ShowHUD();
+		} else gameController.GetComponent<HudControl>().ShowHUD();
 
 		GetComponent<AudioSource>().clip = audioIntroduction[5];
 		GetComponent<AudioSource>().Play();
@@ -158,13 +158,13 @@ public class AnimationControl : MonoBehaviour
 		yield return new WaitForSeconds (0.5f);
 
 
-		(gameController.GetComponent(typeof(GameManager)) as GameManager).currentState = LevelState.initiated;
+		gameController.GetComponent<GameManager>().currentState = LevelState.initiated;
 	}
 
 	public IEnumerator  AskQuestion( int question){
 		yield return new WaitForSeconds (0.5f);
-		string questionText = (gameController.GetComponent(typeof(GameManager)) as GameManager).questionList[question];
-		var status = (gameController.GetComponent(typeof(GameManager)) as GameManager).questionCount;
+		string questionText = gameController.GetComponent<GameManager>().questionList[question];
+		var status = gameController.GetComponent<GameManager>().questionCount;
 
 		// The order of checks decides overlaps. With 1 question, status 0 is also the last, and
 		// the first-question clip wins. With 2 questions, the middle (1) equals the last, and the
@@ -201,7 +201,7 @@ public class AnimationControl : MonoBehaviour
 		// The question text stays visible while the player answers.
 		EndTalking(false);
 		yield return new WaitForSeconds (0.5f);
-		(gameController.GetComponent(typeof(GameManager)) as GameManager).currentState = LevelState.initiated;
+		gameController.GetComponent<GameManager>().currentState = LevelState.initiated;
 	}
 
 	public IEnumerator  Ending(){
@@ -217,8 +217,8 @@ public class AnimationControl : MonoBehaviour
 
 
 		// The cheer or sad result line plays only when getResults is set.
-		if((gameController.GetComponent(typeof(ResultsControl)) as ResultsControl).getResults){
-			if((gameController.GetComponent(typeof(ResultsControl)) as ResultsControl).updateResults){
+		if(gameController.GetComponent<ResultsControl>().getResults){
+			if(gameController.GetComponent<ResultsControl>().updateResults){
 				StartCoroutine (PlayOneShot("Cheer"));
 				GetComponent<AudioSource>().clip = audioEnding[1];
 				GetComponent<AudioSource>().Play();
@@ -238,7 +238,7 @@ public class AnimationControl : MonoBehaviour
 			GetComponent<AudioSource>().clip = audioEnding[5];
 			GetComponent<AudioSource>().Play();
 			StartTalking(endingList[5],0);
-		}else if((gameController.GetComponent(typeof(GameManager)) as GameManager).goalComplete){
+		}else if(gameController.GetComponent<GameManager>().goalComplete){
 			GetComponent<AudioSource>().clip = audioEnding[3];
 			GetComponent<AudioSource>().Play();
 			StartTalking(endingList[3],0);
@@ -274,10 +274,10 @@ public class AnimationControl : MonoBehaviour
 		StartTalking(correctAnswerList[randomSentence], 0);
 		yield return new WaitForSeconds(GetComponent<AudioSource>().clip.length);
 		EndTalking(true);
-		(gameController.GetComponent(typeof(GameManager)) as GameManager).NextQuestion();
+		gameController.GetComponent<GameManager>().NextQuestion();
 		// NextQuestion may end the level. The state goes back to initiated only if it did not, so
 		// the end is not overwritten.
-		if((gameController.GetComponent(typeof(GameManager)) as GameManager).currentState!=LevelState.ended) (gameController.GetComponent(typeof(GameManager)) as GameManager).currentState = LevelState.initiated;
+		if(gameController.GetComponent<GameManager>().currentState!=LevelState.ended) gameController.GetComponent<GameManager>().currentState = LevelState.initiated;
 
 	}
 
@@ -291,7 +291,7 @@ public class AnimationControl : MonoBehaviour
 		StartTalking(incorrectAnswerList[randomSentence], 0);
 		yield return new WaitForSeconds(GetComponent<AudioSource>().clip.length);
 		EndTalking(true);
-		(gameController.GetComponent(typeof(GameManager)) as GameManager).NextQuestion();
-		if((gameController.GetComponent(typeof(GameManager)) as GameManager).currentState!=LevelState.ended) (gameController.GetComponent(typeof(GameManager)) as GameManager).currentState = LevelState.initiated;
+		gameController.GetComponent<GameManager>().NextQuestion();
+		if(gameController.GetComponent<GameManager>().currentState!=LevelState.ended) gameController.GetComponent<GameManager>().currentState = LevelState.initiated;
 	}
 }

@@ -59,7 +59,7 @@ public class GameManager : MonoBehaviour
         // Idle animation.
         if ((time > timeControl + 15))
         {
-            StartCoroutine(((AnimationControl)modelController.GetComponent(typeof(AnimationControl))).Waiting());
+            StartCoroutine(modelController.GetComponent<AnimationControl>().Waiting());
             timeControl = time;
         }
 
@@ -67,8 +67,8 @@ public class GameManager : MonoBehaviour
         {
             // Character presentation.
             case LevelState.introduction:
-                StartCoroutine(((CameraControl)cameraController.GetComponent(typeof(CameraControl))).InitiateMove());
-                StartCoroutine(((AnimationControl)modelController.GetComponent(typeof(AnimationControl))).Introduction());
+                StartCoroutine(cameraController.GetComponent<CameraControl>().InitiateMove());
+                StartCoroutine(modelController.GetComponent<AnimationControl>().Introduction());
                 currentState = LevelState.transition;
                 RegisterLevelAttemptToLRS();
                 break;
@@ -78,7 +78,7 @@ public class GameManager : MonoBehaviour
                 {
                     // Next question.
                     newQuestion = false;
-                    StartCoroutine(((AnimationControl)modelController.GetComponent(typeof(AnimationControl))).AskQuestion(randomOrder[questionCount]));
+                    StartCoroutine(modelController.GetComponent<AnimationControl>().AskQuestion(randomOrder[questionCount]));
                     currentState = LevelState.transition;
                 }
                 else
@@ -90,8 +90,8 @@ public class GameManager : MonoBehaviour
                     }
 
                     // Check if game is paused.
-                    if ((((PauseControl)GetComponent(typeof(PauseControl))).currentPage == Page.None) 
-                        && (!((InformationControl)GetComponent(typeof(InformationControl))).displayPage))
+                    if ((GetComponent<PauseControl>().currentPage == Page.None) 
+                        && (!GetComponent<InformationControl>().displayPage))
                     {
                         if (!answerActive)
                         {
@@ -122,13 +122,13 @@ public class GameManager : MonoBehaviour
                 break;
 
             case LevelState.ended:
-                StartCoroutine(((AnimationControl)modelController.GetComponent(typeof(AnimationControl))).Ending());
+                StartCoroutine(modelController.GetComponent<AnimationControl>().Ending());
                 if (GlobalControl.globalUserId != -1) // User is logged in.
                 {
-                    StartCoroutine(((ResultsControl)GetComponent(typeof(ResultsControl))).HandleGetUserResults(GlobalControl.globalUserId,GlobalControl.globalLevelId));
-                    StartCoroutine(((ResultsControl)GetComponent(typeof(ResultsControl))).HandleSetResults(GlobalControl.globalUserId, score, time,GlobalControl.globalLevelId));
+                    StartCoroutine(GetComponent<ResultsControl>().HandleGetUserResults(GlobalControl.globalUserId,GlobalControl.globalLevelId));
+                    StartCoroutine(GetComponent<ResultsControl>().HandleSetResults(GlobalControl.globalUserId, score, time,GlobalControl.globalLevelId));
                 }
-                StartCoroutine(((ResultsControl)GetComponent(typeof(ResultsControl))).ShowResults());
+                StartCoroutine(GetComponent<ResultsControl>().ShowResults());
                 currentState = LevelState.transition;
                 break;
 
@@ -178,13 +178,13 @@ public class GameManager : MonoBehaviour
             // Correct or incorrect answer.
             if (CheckTag(objectSelected))
             {
-                StartCoroutine(((AnimationControl)modelController.GetComponent(typeof(AnimationControl))).CorrectAnswer());
+                StartCoroutine(modelController.GetComponent<AnimationControl>().CorrectAnswer());
                 currentState = LevelState.transition;
                 IncressScore();
             }
             else
             {
-                StartCoroutine(((AnimationControl)modelController.GetComponent(typeof(AnimationControl))).IncorrectAnswer());
+                StartCoroutine(modelController.GetComponent<AnimationControl>().IncorrectAnswer());
                 currentState = LevelState.transition;
             }
             IncressProgress();
@@ -209,7 +209,7 @@ public class GameManager : MonoBehaviour
                 if (userAnswerList.length == answerList[randomOrder[questionCount]].length)
                 {
                     StopClock();
-                    StartCoroutine(((AnimationControl)modelController.GetComponent(typeof(AnimationControl))).CorrectAnswer());
+                    StartCoroutine(modelController.GetComponent<AnimationControl>().CorrectAnswer());
                     currentState = LevelState.transition;
                     IncressScore();
                     userAnswerList = new UnityScript.Lang.Array();
@@ -219,7 +219,7 @@ public class GameManager : MonoBehaviour
             else
             {
                 StopClock();
-                StartCoroutine(((AnimationControl)modelController.GetComponent(typeof(AnimationControl))).IncorrectAnswer());
+                StartCoroutine(modelController.GetComponent<AnimationControl>().IncorrectAnswer());
                 currentState = LevelState.transition;
                 userAnswerList = new UnityScript.Lang.Array();
                 IncressProgress();
@@ -249,13 +249,13 @@ public class GameManager : MonoBehaviour
                 // Correct or incorrect answer.
                 if (CheckTagType3(objectSelected, splited[0]))
                 {
-                    StartCoroutine(((AnimationControl)modelController.GetComponent(typeof(AnimationControl))).CorrectAnswer());
+                    StartCoroutine(modelController.GetComponent<AnimationControl>().CorrectAnswer());
                     currentState = LevelState.transition;
                     IncressScore();
                 }
                 else
                 {
-                    StartCoroutine(((AnimationControl)modelController.GetComponent(typeof(AnimationControl))).IncorrectAnswer());
+                    StartCoroutine(modelController.GetComponent<AnimationControl>().IncorrectAnswer());
                     currentState = LevelState.transition;
                 }
             }
@@ -264,13 +264,13 @@ public class GameManager : MonoBehaviour
                 // Correct or incorrect answer.
                 if (CheckTag(objectSelected))
                 {
-                    StartCoroutine(((AnimationControl)modelController.GetComponent(typeof(AnimationControl))).CorrectAnswer());
+                    StartCoroutine(modelController.GetComponent<AnimationControl>().CorrectAnswer());
                     currentState = LevelState.transition;
                     IncressScore();
                 }
                 else
                 {
-                    StartCoroutine(((AnimationControl)modelController.GetComponent(typeof(AnimationControl))).IncorrectAnswer());
+                    StartCoroutine(modelController.GetComponent<AnimationControl>().IncorrectAnswer());
                     currentState = LevelState.transition;
                 }
             }

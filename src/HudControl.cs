@@ -32,14 +32,14 @@ public class HudControl : MonoBehaviour
         // Display the texture in the given position.
         GUI.Box(new Rect(0, 0, 472, 91), hudTexture);
         GUI.Box(new Rect(170, 46, 240, 35), emptyBar);
-        GUI.BeginGroup(new Rect(170, 46, 240 * ((GameManager)(gameObject.GetComponent(typeof(GameManager)))).progress, 35));
+        GUI.BeginGroup(new Rect(170, 46, 240 * gameObject.GetComponent<GameManager>().progress, 35));
         GUI.Box(new Rect(0, 0, 240, 35), fullBar);
         GUI.EndGroup();
         GUI.EndGroup();
-        GUI.Label(new Rect(10, 40, 70, 48), "" + ((GameManager)gameObject.GetComponent(typeof(GameManager))).score);
-        GUI.Label(new Rect(89, 40, 70, 48), GlobalControl.GetTime(((GameManager)gameObject.GetComponent(typeof(GameManager))).time));
-        GUI.Label(new Rect(410, 40, 50, 48), Mathf.Round(((GameManager)gameObject.GetComponent(typeof(GameManager))).progress * 100) + "%");
-        if (GlobalControl.GetTime(((GameManager)gameObject.GetComponent(typeof(GameManager))).time).Equals("00:26"))
+        GUI.Label(new Rect(10, 40, 70, 48), "" + gameObject.GetComponent<GameManager>().score);
+        GUI.Label(new Rect(89, 40, 70, 48), GlobalControl.GetTime(gameObject.GetComponent<GameManager>().time));
+        GUI.Label(new Rect(410, 40, 50, 48), Mathf.Round(gameObject.GetComponent<GameManager>().progress * 100) + "%");
+        if (GlobalControl.GetTime(gameObject.GetComponent<GameManager>().time).Equals("00:26"))
         {
             flagInstructions = false;
         }

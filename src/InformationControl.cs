@@ -33,7 +33,7 @@ public class InformationControl : MonoBehaviour
     {
         bool displayBook = true;
 
-        if (Input.GetKeyDown(KeyCode.H) && gameStarted && ((PauseControl)(GetComponent(typeof(PauseControl)))).currentPage == Page.None)
+        if (Input.GetKeyDown(KeyCode.H) && gameStarted && GetComponent<PauseControl>().currentPage == Page.None)
         {
             displayPage ^= displayBook;
         }
@@ -87,7 +87,7 @@ public class InformationControl : MonoBehaviour
     // End the GUI area.
     public virtual void EndBox(int width, int height)
     {
-        if (((PauseControl)(GetComponent(typeof(PauseControl)))).currentPage != Page.None)
+        if (GetComponent<PauseControl>().currentPage != Page.None)
         {
             GUI.enabled = false;
         }
@@ -101,8 +101,8 @@ public class InformationControl : MonoBehaviour
                 GetComponent<AudioSource>().PlayOneShot(audioClick, 0.5f);
                 // Hide the book and start the level.
                 DisplayBook();
-                ((GameManager)GetComponent(typeof(GameManager))).tutorialActive = true;
-                ((GameManager)GetComponent(typeof(GameManager))).currentState = LevelState.introduction;
+                GetComponent<GameManager>().tutorialActive = true;
+                GetComponent<GameManager>().currentState = LevelState.introduction;
                 gameStarted = true;
                 displayPage = false;
             }
@@ -112,8 +112,8 @@ public class InformationControl : MonoBehaviour
                 GetComponent<AudioSource>().PlayOneShot(audioClick, 0.5f);
                 // Hide the book and start the level.
                 DisplayBook();
-                ((GameManager)GetComponent(typeof(GameManager))).tutorialActive = false;
-                ((GameManager)GetComponent(typeof(GameManager))).currentState = LevelState.introduction;
+                GetComponent<GameManager>().tutorialActive = false;
+                GetComponent<GameManager>().currentState = LevelState.introduction;
                 gameStarted = true;
                 displayPage = false;
             }
@@ -184,7 +184,7 @@ public class InformationControl : MonoBehaviour
         GUILayout.Box(divider);
         GUILayout.Label("OBJECTIVE:");
         GUILayout.Label("The goal is to get a total score equal or higher than " + GlobalControl.levelGoalScore + ". Each correct answer adds "
-            + ((GameManager)GetComponent(typeof(GameManager))).answerScore + " score points. Remember to answer as fast as possible.");
+            + GetComponent<GameManager>().answerScore + " score points. Remember to answer as fast as possible.");
         GUILayout.Box(divider);
         GUILayout.Label("CONTROLS:");
         GUILayout.Box(legendImage);

@@ -42,7 +42,7 @@ public class LeaderboardControl : MonoBehaviour
 		{
 			this.GetComponent<AudioSource>().PlayOneShot(audioClick, 0.5F);
 			ResetRanking();
-			(((MenuManager)(GetComponent(typeof(MenuManager))))).currentPage = Page.Main;
+			GetComponent<MenuManager>().currentPage = Page.Main;
 		}
 		
 		if(rankingAvaliable == TRUE)

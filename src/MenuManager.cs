@@ -32,7 +32,7 @@ public class MenuManager : MonoBehaviour
 	public virtual void  Update() 
 	{
 		if (Input.GetKeyDown ("escape")){
-			(((LeaderboardControl)(GetComponent(typeof(LeaderboardControl))))).ResetRanking();
+			GetComponent<LeaderboardControl>().ResetRanking();
 			currentPage = Page.Main;
 		}
 	}
@@ -59,18 +59,18 @@ public class MenuManager : MonoBehaviour
 
 		Page local0 = currentPage;
 		if (local0 == Page.Options)
-			(((OptionsControl)(GetComponent(typeof(OptionsControl))))).DisplayOptions();
+			GetComponent<OptionsControl>().DisplayOptions();
 		else 
 			if (local0 == Page.Leaderboard)
 			{
 				// The flag is cleared before starting the coroutine. OnGUI runs several times per
 				// frame, and this limits it to one request per request flag.
-				if((((LeaderboardControl)(GetComponent(typeof(LeaderboardControl))))).rankingUpdate)
+				if(GetComponent<LeaderboardControl>().rankingUpdate)
 				{
-					(((LeaderboardControl)(GetComponent(typeof(LeaderboardControl))))).rankingUpdate = false;
-					StartCoroutine((((LeaderboardControl)(GetComponent(typeof(LeaderboardControl))))).HandleGetRanking());
+					GetComponent<LeaderboardControl>().rankingUpdate = false;
+					StartCoroutine(GetComponent<LeaderboardControl>().HandleGetRanking());
 				}	
-				(((LeaderboardControl)(GetComponent(typeof(LeaderboardControl))))).DisplayLeaderboard();
+				GetComponent<LeaderboardControl>().DisplayLeaderboard();
 			}
 			else 
 				if (local0 == Page.LevelSelection)
@@ -88,7 +88,7 @@ public class MenuManager : MonoBehaviour
 	{
 		// The menu stays clickable only on the main or level-selection page while UserControl is
 		// available. It is re-enabled at the end.
-		if((currentPage != Page.Main && currentPage != Page.LevelSelection) || !(((UserControl)(GetComponent(typeof(UserControl))))).avaliable)
+		if((currentPage != Page.Main && currentPage != Page.LevelSelection) || !GetComponent<UserControl>().avaliable)
 			GUI.enabled = false;
 		
 		if (GUI.Button (new Rect (30, Screen.height-360, 185, 70), "New Game"))
@@ -111,7 +111,7 @@ public class MenuManager : MonoBehaviour
 		if (GUI.Button (new Rect (30, Screen.height-290, 225, 70), "Leaderboard"))
 		{
 			this.GetComponent<AudioSource>().PlayOneShot(audioClick, 0.5F);
-			(((LeaderboardControl)(GetComponent(typeof(LeaderboardControl))))).rankingUpdate = true;
+			GetComponent<LeaderboardControl>().rankingUpdate = true;
 			currentPage = Page.Leaderboard;
 		}
 		
@@ -132,7 +132,7 @@ public class MenuManager : MonoBehaviour
 	
 	public virtual void  DisplayLevelSelection() 
 	{
-		if((((UserControl)(GetComponent(typeof(UserControl))))).avaliable == false) GUI.enabled = false;
+		if(GetComponent<UserControl>().avaliable == false) GUI.enabled = false;
 		
 		// Shrinks the shared button style by 15. It must be restored at the end or every button
 		// shrinks.

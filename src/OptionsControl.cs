@@ -31,7 +31,7 @@ public class OptionsControl : MonoBehaviour
                 GlobalControl.AjustServerIp(inputServerIp.Trim());
             }
             inputServerIp = GlobalControl.globalServerIp;
-            ((MenuManager)GetComponent(typeof(MenuManager))).currentPage = Page.Main;
+            GetComponent<MenuManager>().currentPage = Page.Main;
         }
         GUILayout.EndArea();
     }

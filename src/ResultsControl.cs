@@ -49,8 +49,8 @@ public class ResultsControl : MonoBehaviour
     // Fade out the HUD and the book, then show the results window.
     public virtual IEnumerator ShowResults()
     {
-        ((HudControl)GetComponent(typeof(HudControl))).HideHUD();
-        ((InformationControl)GetComponent(typeof(InformationControl))).HideBook();
+        GetComponent<HudControl>().HideHUD();
+        GetComponent<InformationControl>().HideBook();
         yield return new WaitForSeconds(resultsDelay);
         displayResults = true;
     }
@@ -59,7 +59,7 @@ public class ResultsControl : MonoBehaviour
     {
         if (displayResults)
         {
-            GameManager gameManager = (GameManager)GetComponent(typeof(GameManager));
+            GameManager gameManager = GetComponent<GameManager>();
             GUI.skin = resultsSkin;
             GUILayout.BeginArea(new Rect((Screen.width - resultsFrame.width) / 2, (Screen.height - resultsFrame.height) / 2, resultsFrame.width, resultsFrame.height), resultsFrame);
             GUILayout.Label("LEVEL " + GlobalControl.globalLevelId + ": Results");

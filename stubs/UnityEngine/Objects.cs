@@ -28,14 +28,9 @@ namespace UnityEngine
             return component;
         }
 
-        public Component GetComponent(Type type)
-        {
-            return components.Find(c => type.IsInstanceOfType(c));
-        }
-
         public T GetComponent<T>() where T : Component
         {
-            return (T)GetComponent(typeof(T));
+            return (T)components.Find(c => c is T);
         }
 
         public static GameObject FindGameObjectWithTag(string tag)
@@ -49,11 +44,6 @@ namespace UnityEngine
         public GameObject gameObject;
         public Transform transform { get { return gameObject.transform; } }
         public string tag { get { return gameObject.tag; } }
-
-        public Component GetComponent(Type type)
-        {
-            return gameObject.GetComponent(type);
-        }
 
         public T GetComponent<T>() where T : Component
         {
