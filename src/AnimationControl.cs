@@ -61,7 +61,7 @@ public class AnimationControl : MonoBehaviour
 	/// null, and StartTalking skips showing those.
 	/// </summary>
 	public void  ProcessTextFile (TextAsset textFile, string [] strArray){
-		var strFile = textFile.text.TrimEnd().Split("\n"[0]);
+		var strFile = textFile.text.TrimEnd().Split('\n');
 		var j=0;
 		foreach (var s in strFile){
 			if (j >= strArray.Length) break;

@@ -235,7 +235,7 @@ public class GameManager : MonoBehaviour
         string objectSelected;
 
         answer = answerList[randomOrder[questionCount]].toString();
-        splited = answer.Split("%"[0]);
+        splited = answer.Split('%');
         // User object selecction
         objectSelected = CheckCollider();
         // Null object check.
@@ -320,16 +320,16 @@ public class GameManager : MonoBehaviour
     // Read the question file and build the Question array.
     public virtual void ProcessTextFile()
     {
-        string[] textLines = textFile.text.Trim().Split("\n"[0]);
+        string[] textLines = textFile.text.Trim().Split('\n');
         int i = 0;
         foreach (string line in textLines)
         {
             if (i >= questionTypeList.Length) break;
-            string[] questions = line.Trim().Split("|"[0]);
+            string[] questions = line.Trim().Split('|');
             questionTypeList[i] = int.Parse(questions[0]);
-            string[] typeResults = questions[1].Split("&"[0]);
+            string[] typeResults = questions[1].Split('&');
             questionList[i] = typeResults[0];
-            string[] controlArray = typeResults[1].Split("#"[0]);
+            string[] controlArray = typeResults[1].Split('#');
             string[] controlArray2 = new string[controlArray.Length];
             int j = 0;
             foreach (string s in controlArray)
@@ -400,7 +400,7 @@ public class GameManager : MonoBehaviour
     {
         string[] splited;
 
-        splited = correctAnswer.Split(","[0]);
+        splited = correctAnswer.Split(',');
         if (splited[1] == userAnswer)
         {
             return true;
@@ -423,7 +423,7 @@ public class GameManager : MonoBehaviour
         if (!hidedObjects)
         {
             answer = answerList[randomOrder[questionCount]].toString();
-            splited = answer.Split("%"[0]);
+            splited = answer.Split('%');
             part1 = splited[1].ToString();
             part2 = splited[2].ToString();
             part3 = splited[3].ToString();

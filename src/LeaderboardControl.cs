@@ -134,7 +134,7 @@ public class LeaderboardControl : MonoBehaviour
 	{
 		ResetRanking();
 		// Each line is "name|score|time", with time in seconds as a float.
-		string[] records = text.Split("\n"[0]);
+		string[] records = text.Split('\n');
 		int i = 0;
 		var fields =  new string[0];
 		for ( var aux = 0; aux < records.Length; aux++)
@@ -142,7 +142,7 @@ public class LeaderboardControl : MonoBehaviour
 			if(records[aux] != String.Empty)
 			{
 				Debug.Log(records[aux]);
-				fields = records[aux].Split("|"[0]);
+				fields = records[aux].Split('|');
 				if(fields.Length > 1)
 				{
 					rankingNames[i] = fields[0];

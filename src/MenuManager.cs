@@ -181,7 +181,7 @@ public class MenuManager : MonoBehaviour
 			if(getPersonalResultsReader.text != "error")
 			{
 				var userResults = new string [0];
-				userResults = getPersonalResultsReader.text.Split("|"[0]);
+				userResults = getPersonalResultsReader.text.Split('|');
 				int value  = new int();
 				if(levelId == 1)
 				{

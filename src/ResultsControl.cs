@@ -25,7 +25,7 @@ public class ResultsControl : MonoBehaviour
 
         if ((getUserResultsReader.error == null) && (getUserResultsReader.text != "error"))
         {
-            string[] userResults = getUserResultsReader.text.Split("|"[0]);
+            string[] userResults = getUserResultsReader.text.Split('|');
             int.TryParse(userResults[0], out previousScore);
             float.TryParse(userResults[1], NumberStyles.Float, CultureInfo.InvariantCulture, out previousTime);
             getResults = true;

@@ -133,7 +133,7 @@ public class UserControl : MonoBehaviour {
 		GUI.Label(new Rect(20, 50, 100, 30), "Username:");
 		inputUsername = GUI.TextField(new Rect(100, 55, 100, 25), inputUsername, 30);
 		GUI.Label(new Rect(20, 90, 100, 30), "Password:");
-		inputPassword = GUI.PasswordField(new Rect(100, 95, 100, 25), inputPassword, "*"[0], 15);
+		inputPassword = GUI.PasswordField(new Rect(100, 95, 100, 25), inputPassword, '*', 15);
 		if (GUI.Button(new Rect(135, 130, 65, 40), "Confirm")) {
 			inputUsername = Regex.Replace(inputUsername, "( )+", string.Empty);
 			inputPassword = Regex.Replace(inputPassword, "( )+", string.Empty);
@@ -155,7 +155,7 @@ public class UserControl : MonoBehaviour {
 		GUI.Label(new Rect(20, 50, 100, 30), "Username:");
 		inputUsername = GUI.TextField(new Rect(100, 55, 100, 25), inputUsername, 15);
 		GUI.Label(new Rect(20, 90, 100, 30), "Password:");
-		inputPassword = GUI.PasswordField(new Rect(100, 95, 100, 25), inputPassword, "*"[0], 15);
+		inputPassword = GUI.PasswordField(new Rect(100, 95, 100, 25), inputPassword, '*', 15);
 		if (GUI.Button(new Rect(135, 130, 70, 40), "Confirm")) {
 			GetComponent<AudioSource>().PlayOneShot(this.audioClick, 0.5f);
 			StartCoroutine(HandleRegister(this.inputUsername, this.inputPassword));
@@ -191,7 +191,7 @@ public class UserControl : MonoBehaviour {
 					else {
 						message = "Logged in";
 						yield return new WaitForSeconds(1);
-						string[] tempUserData = loginReader.text.Split(new char[]{"|"[0]});
+						string[] tempUserData = loginReader.text.Split('|');
 						int userId = default(int);
 						int.TryParse(tempUserData[0], out userId);
 						GlobalControl.globalUserId = userId;
