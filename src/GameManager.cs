@@ -48,8 +48,6 @@ public class GameManager : MonoBehaviour
 
     public virtual void Update()
     {
-        bool hided = true; // Helper variable.
-
         // Counter to see how much time to answer a question.
         if (answerActive)
         {
@@ -84,7 +82,7 @@ public class GameManager : MonoBehaviour
                 else
                 {
                     // Hide scene objects that the user must identify.
-                    if ((questionTypeList[randomOrder[questionCount]] == 3) && (hidedObjects != hided))
+                    if ((questionTypeList[randomOrder[questionCount]] == 3) && (!hidedObjects))
                     {
                         hideSceneObjects();
                     }
@@ -146,7 +144,7 @@ public class GameManager : MonoBehaviour
     // Increase the progressive bar.
     public virtual void IncressProgress()
     {
-        progress += ((float)(1)) / ((float)(levelQuestions));
+        progress += 1.0f / levelQuestions;
     }
 
     // Start the clock sound.
@@ -302,11 +300,10 @@ public class GameManager : MonoBehaviour
     public virtual string CheckCollider()
     {
         // Cast the ray from the camera.
-        Ray ray = new Ray();
-        RaycastHit hit = new RaycastHit();
+        RaycastHit hit;
         string objectSelected = null;
         float range = 20;
-        ray = Camera.main.ScreenPointToRay(Input.mousePosition);
+        Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 
         // Check if the ray has been hit a collider.		
         if (Physics.Raycast(ray, out hit, range))
@@ -330,14 +327,7 @@ public class GameManager : MonoBehaviour
             string[] typeResults = questions[1].Split('&');
             questionList[i] = typeResults[0];
             string[] controlArray = typeResults[1].Split('#');
-            string[] controlArray2 = new string[controlArray.Length];
-            int j = 0;
-            foreach (string s in controlArray)
-            {
-                controlArray2[j] = s;
-                j += 1;
-            }
-            answerList[i] = controlArray2;
+            answerList[i] = controlArray;
             i++;
         }
     }
@@ -424,9 +414,9 @@ public class GameManager : MonoBehaviour
         {
             answer = answerList[randomOrder[questionCount]].toString();
             splited = answer.Split('%');
-            part1 = splited[1].ToString();
-            part2 = splited[2].ToString();
-            part3 = splited[3].ToString();
+            part1 = splited[1];
+            part2 = splited[2];
+            part3 = splited[3];
 
             GameObject sceneObj;
             GameObject infopane;
@@ -452,13 +442,12 @@ public class GameManager : MonoBehaviour
     // Show the scene objects to tell the user to click in the right order objects.
     public virtual void showSceneObjects()
     {
-        bool hided = true;
         string[] objects = new string[] {"printermultifunction", "printerlaserjet", "printerinkjet", "scan", "portablescan", "speaker",
         "microphone","usbdrive","keyboard","mouse","monitor","webCam","ssddrive","hdDrive","pc_dvd","headset","multifunctionScan","gamingPc",
         "lowPc","mediumPc"};
 
         // Unhide all the object
-        if (hidedObjects == hided)
+        if (hidedObjects)
         {
             GameObject sceneObj;
             foreach (string objectTag in objects)

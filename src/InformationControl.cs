@@ -31,11 +31,9 @@ public class InformationControl : MonoBehaviour
     // Check the events with the current book flags.
     public virtual void Update()
     {
-        bool displayBook = true;
-
         if (Input.GetKeyDown(KeyCode.H) && gameStarted && GetComponent<PauseControl>().currentPage == Page.None)
         {
-            displayPage ^= displayBook;
+            displayPage = !displayPage;
         }
     }
 
@@ -43,21 +41,18 @@ public class InformationControl : MonoBehaviour
     public virtual void OnGUI()
     {
         GUI.depth = 0;
-        float alpha;
         Color temp;
 
         // If the book is not displayed, a semi-transparent texture is showed.
         if (!gameStarted)
         {
-            alpha = 0.5f;
             temp = GUI.color;
-            temp.a = alpha;
+            temp.a = 0.5f;
             GUI.color = temp;
             GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), darkTexture);
 
-            alpha = 1;
             temp = GUI.color;
-            temp.a = alpha;
+            temp.a = 1;
             GUI.color = temp;
         }
 
@@ -66,9 +61,8 @@ public class InformationControl : MonoBehaviour
             DisplayInfo();
         }
         // Use the guiAlpha valor to set the corresponding alpha to the button GUI.
-        alpha = guiAlpha;
         temp = GUI.color;
-        temp.a = alpha;
+        temp.a = guiAlpha;
         GUI.color = temp;
 
         // Button to display the book again.

@@ -36,8 +36,6 @@ public class LeaderboardControl : MonoBehaviour
 	/// </summary>
 	public virtual void  EndBox( int width,   int height) 
 	{
-		bool TRUE = true;
-	
 		if(GUI.Button(new Rect((width/2)-15, height-36, 30, 36), "Ok"))
 		{
 			this.GetComponent<AudioSource>().PlayOneShot(audioClick, 0.5F);
@@ -45,7 +43,7 @@ public class LeaderboardControl : MonoBehaviour
 			GetComponent<MenuManager>().currentPage = Page.Main;
 		}
 		
-		if(rankingAvaliable == TRUE)
+		if(rankingAvaliable)
 		{
 			if(leaderboardLevel == 1)
 			{
@@ -136,13 +134,12 @@ public class LeaderboardControl : MonoBehaviour
 		// Each line is "name|score|time", with time in seconds as a float.
 		string[] records = text.Split('\n');
 		int i = 0;
-		var fields =  new string[0];
 		for ( var aux = 0; aux < records.Length; aux++)
 		{
 			if(records[aux] != String.Empty)
 			{
 				Debug.Log(records[aux]);
-				fields = records[aux].Split('|');
+				string[] fields = records[aux].Split('|');
 				if(fields.Length > 1)
 				{
 					rankingNames[i] = fields[0];

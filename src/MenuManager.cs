@@ -57,11 +57,10 @@ public class MenuManager : MonoBehaviour
 		DisplayTitle();
 		DisplayMenu();
 
-		Page local0 = currentPage;
-		if (local0 == Page.Options)
+		if (currentPage == Page.Options)
 			GetComponent<OptionsControl>().DisplayOptions();
 		else 
-			if (local0 == Page.Leaderboard)
+			if (currentPage == Page.Leaderboard)
 			{
 				// The flag is cleared before starting the coroutine. OnGUI runs several times per
 				// frame, and this limits it to one request per request flag.
@@ -73,7 +72,7 @@ public class MenuManager : MonoBehaviour
 				GetComponent<LeaderboardControl>().DisplayLeaderboard();
 			}
 			else 
-				if (local0 == Page.LevelSelection)
+				if (currentPage == Page.LevelSelection)
 				{	
 					DisplayLevelSelection();
 				}
@@ -180,9 +179,8 @@ public class MenuManager : MonoBehaviour
 		{
 			if(getPersonalResultsReader.text != "error")
 			{
-				var userResults = new string [0];
-				userResults = getPersonalResultsReader.text.Split('|');
-				int value  = new int();
+				var userResults = getPersonalResultsReader.text.Split('|');
+				int value;
 				if(levelId == 1)
 				{
 					int.TryParse( userResults[0], out value);

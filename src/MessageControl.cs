@@ -21,9 +21,8 @@ public class MessageControl : MonoBehaviour
 	public virtual void  OnGUI() 
 	{
 		// This alpha tints everything this OnGUI draws, frame and text alike.
-		float guiAlphaAux = guiAlpha;
 		var alpha = GUI.color;
-		alpha.a = guiAlphaAux;
+		alpha.a = guiAlpha;
 		GUI.color = alpha;
 		
 		GUI.skin = messageSkin;
@@ -56,12 +55,11 @@ public class MessageControl : MonoBehaviour
 	
 	public virtual void  BeginBox() 
 	{
-		int local0 = bubbleSize;
 		// 1 is big and 2 is medium; any other value gives the small frame.
-		if (local0 == 1)
+		if (bubbleSize == 1)
 			GUILayout.BeginArea (new Rect (Screen.width-360, Screen.height/2.5f, bubbleBigFrame.width, bubbleBigFrame.height), bubbleBigFrame);
 		else 
-			if (local0 == 2)
+			if (bubbleSize == 2)
 				GUILayout.BeginArea (new Rect (Screen.width-360, Screen.height/2.25f, bubbleMediumFrame.width, bubbleMediumFrame.height), bubbleMediumFrame);
 			else 
 				GUILayout.BeginArea (new Rect (Screen.width-360, Screen.height/2, bubbleSmallFrame.width, bubbleSmallFrame.height), bubbleSmallFrame);

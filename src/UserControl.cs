@@ -46,8 +46,7 @@ public class UserControl : MonoBehaviour {
 	}
 	
 	public virtual void OnGUI() {
-		float depth = 0.5F;
-		GUI.depth = ((int) (depth));
+		GUI.depth = 0;
 		GUI.skin = userPanelSkin;
 		BeginBox(userPanelFrame.width, userPanelFrame.height);
 		if ((GlobalControl.globalUserId == -1)) {
@@ -192,7 +191,7 @@ public class UserControl : MonoBehaviour {
 						message = "Logged in";
 						yield return new WaitForSeconds(1);
 						string[] tempUserData = loginReader.text.Split('|');
-						int userId = default(int);
+						int userId;
 						int.TryParse(tempUserData[0], out userId);
 						GlobalControl.globalUserId = userId;
 						GlobalControl.globalUsername = tempUserData[1];
