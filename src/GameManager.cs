@@ -497,8 +497,8 @@ public class GameManager : MonoBehaviour
         {
             // Remote data configuration.
             lrsAddress = GlobalControl.lrsAddress;
-            lrsUser = GlobalControl.secret;
-            lrsPass = GlobalControl.key;
+            lrsUser = GlobalControl.lrsUser;
+            lrsPass = GlobalControl.lrsPass;
 
             // Create a new instance.
             lrsConnection = new TinCanInterface(lrsAddress, lrsUser, lrsPass);

@@ -21,9 +21,9 @@ public class GlobalControl : MonoBehaviour
     [System.NonSerialized]
     public static string lrsAddress = "https://cloud.scorm.com/tc/YOUR_APP_ID/sandbox/"; // Remote address.
     [System.NonSerialized]
-    public static string secret = "YOUR_LRS_KEY"; // User key.
+    public static string lrsUser = "YOUR_LRS_KEY"; // User key.
     [System.NonSerialized]
-    public static string key = "YOUR_LRS_SECRET"; // Password key.
+    public static string lrsPass = "YOUR_LRS_SECRET"; // Password key.
     [System.NonSerialized]
     public static int globalUserId = -1; // Logged user Id.
     [System.NonSerialized]

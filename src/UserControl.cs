@@ -259,19 +259,13 @@ public class UserControl : MonoBehaviour {
 	}
 	
 	public virtual void RegisterLoginToLRS() {
-		string lrsAddress = GlobalControl.lrsAddress;
-		string secret = GlobalControl.secret;
-		string key = GlobalControl.key;
-		lrsConnection = new TinCanInterface(lrsAddress, secret, key);
+		lrsConnection = new TinCanInterface(GlobalControl.lrsAddress, GlobalControl.lrsUser, GlobalControl.lrsPass);
 		lrsConnection.SetupLRS();
 		lrsConnection.SendStatement(GlobalControl.globalUsername, "loggedin", "en-US", "http://activitystrea.ms/schema/1.0/game", false, false, -1f, -1);
 	}
 	
 	public virtual void RegisterRegistryToLRS(string userName) {
-		string lrsAddress = GlobalControl.lrsAddress;
-		string secret = GlobalControl.secret;
-		string key = GlobalControl.key;
-		lrsConnection = new TinCanInterface(lrsAddress, secret, key);
+		lrsConnection = new TinCanInterface(GlobalControl.lrsAddress, GlobalControl.lrsUser, GlobalControl.lrsPass);
 		lrsConnection.SetupLRS();
 		lrsConnection.SendStatement(userName, "registered", "en-US", "http://activitystrea.ms/schema/1.0/game", false, false, -1f, -1);
 	}
